@@ -252,7 +252,7 @@ public class BallWnd : BaseWindow
 		PlayerDataManager.Instance.UserAttrib.RollCount++;
 	
 		// Experience equals the gold spent on the roll.
-		bool levelUp =PlayerDataManager.Instance.AddExp(value);
+		bool levelUp =PlayerDataManager.Instance.AddExp(value, false);
 
 		PlayerDataManager.Instance.Save();
 

@@ -828,7 +828,7 @@ public class GameLevel : BaseLevel
 
         List<int> list = new List<int>();
         foreach (Item item in Singleton<PlayerDataManager>.Instance.BackPack.Items.Values) {
-            if (item.ItemBase.SubType == (int)EnumItemSubType.Sphere) {
+            if (item.ItemBase.SubType == (int)EItemSubType.BALL) {
                 list.Add(item.Base);
             }
         }
@@ -846,7 +846,7 @@ public class GameLevel : BaseLevel
 
         List<int> list = new List<int>();
         foreach (Item item in Singleton<PlayerDataManager>.Instance.BackPack.Items.Values) {
-            if (item.ItemBase.SubType == (int)EnumItemSubType.Path) {
+            if (item.ItemBase.SubType == (int)EItemSubType.ROAD) {
                 list.Add(item.Base);
             }
         }

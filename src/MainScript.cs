@@ -75,6 +75,26 @@ public class MainScript : MonoBehaviour
         
     }
 
+    /// <summary>
+    /// The ad SDK's answer when a video shown by showVideoView ends: "1" when it was watched. A
+    /// watched video continues the run while the result window is open, or else pays the play page's
+    /// reward; a cut-short one resumes the continue countdown.
+    /// </summary>
+    public void OnVideoViewEnd(string watched)
+    {
+        if (Window<FightFinishWnd>.Exist)
+        {
+            if (watched == "1")
+                Window<FightFinishWnd>.Instance.PlayVideoAdComplete();
+            else
+                Window<FightFinishWnd>.Instance.PlayVideoAdIncomplete();
+        }
+        else if (watched == "1" && Window<PlayWnd>.Exist)
+        {
+            Window<PlayWnd>.Instance.VedioButtonSuccess();
+        }
+    }
+
     // Update is called once per frame
     void Update()
     {

@@ -60,7 +60,7 @@ public class TalkWnd : BaseWindow
         if (mIndex >= mTalkBase.Text.Length)
         {
             GlobalScript.ShowLoadingStart();
-            Singleton<PlayerDataManager>.Instance.Register(EOpCode.RequestComplteQuest, new RequestComplteQuestCmd(mTalkBase.QuestID), (string err) =>
+            Singleton<PlayerDataManager>.Instance.Register(EOpCode.RequestComplteQuestCmd, new RequestComplteQuestCmd(mTalkBase.QuestID), (string err) =>
                  {
                      GlobalScript.ShowLoadingEnd();
                      if (!string.IsNullOrEmpty(err))
