@@ -3,7 +3,6 @@ using System.Runtime.InteropServices;
 using AOT;
 
 using UnityEngine;
-using UnityEngine.UI;
 
 namespace PELRINEX
 {

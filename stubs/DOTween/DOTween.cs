@@ -85,6 +85,7 @@ namespace DG.Tweening
 
 		public static void Kill(object id)
 		{
+			if (id == null) return;
 			foreach (var t in tweens.ToArray())
 				if (Equals(t.id, id)) Remove(t);
 		}

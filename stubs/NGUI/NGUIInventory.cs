@@ -1,8 +1,7 @@
 // Stand-in for NGUI's inventory example: item templates and databases, item instances, an
-// equipment holder that attaches item prefabs through its attachment points, a plain storage, and
+// equipment holder with a slot per kind of item, a plain storage, and
 // the abstract UI slot that swaps a carried item with its slot on click.
 using System.Collections.Generic;
-using System.Reflection;
 using UnityEngine;
 
 public class InvBaseItem
@@ -14,7 +13,6 @@ public class InvBaseItem
 	public Slot slot;
 	public int minItemLevel = 1;
 	public int maxItemLevel = 50;
-	public GameObject attachment;
 }
 
 public class InvGameItem
@@ -81,27 +79,12 @@ public class InvEquipment : MonoBehaviour
 		if (item != null && (item.baseItem == null || item.baseItem.slot != slot)) return item;
 		InvGameItem previous = mItems[(int)slot];
 		mItems[(int)slot] = item;
-		Attach(slot, item != null ? item.baseItem.attachment : null);
 		return previous;
 	}
 
 	public InvGameItem GetItem(InvBaseItem.Slot slot)
 	{
 		return slot == InvBaseItem.Slot.None ? null : mItems[(int)slot];
-	}
-
-	// InvAttachmentPoint is the game's own script, so its slot and Attach are reached by name.
-	void Attach(InvBaseItem.Slot slot, GameObject prefab)
-	{
-		foreach (MonoBehaviour point in GetComponentsInChildren<MonoBehaviour>())
-		{
-			System.Type type = point.GetType();
-			if (type.Name != "InvAttachmentPoint") continue;
-			FieldInfo field = type.GetField("slot");
-			MethodInfo attach = type.GetMethod("Attach", new System.Type[] { typeof(GameObject) });
-			if (field != null && attach != null && (InvBaseItem.Slot)field.GetValue(point) == slot)
-				attach.Invoke(point, new object[] { prefab });
-		}
 	}
 }
 

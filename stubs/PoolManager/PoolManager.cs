@@ -63,7 +63,7 @@ namespace PathologicalGames
 				}
 			}
 			if (instance == null)
-				instance = Object.Instantiate(prefab.gameObject, pos, rot).transform;
+				instance = UnityEngine.Object.Instantiate(prefab.gameObject, pos, rot).transform;
 			spawned[instance] = prefabName;
 			instance.parent = parent;
 			instance.position = pos;
@@ -72,18 +72,19 @@ namespace PathologicalGames
 			return instance;
 		}
 
-		/// <summary>Deactivates an instance of this pool and keeps it under parent for reuse.</summary>
+		/// <summary>Deactivates the instance and moves it under parent; this pool's own instances wait there for reuse.</summary>
 		public void Despawn(Transform instance, Transform parent)
 		{
+			if (!instance) return;
+			instance.gameObject.SetActive(false);
+			instance.parent = parent;
 			string prefabName;
-			if (!instance || !spawned.TryGetValue(instance, out prefabName))
+			if (!spawned.TryGetValue(instance, out prefabName))
 			{
-				Debug.LogWarning("SpawnPool " + poolName + ": " + (instance ? instance.name : "null") + " was not spawned here");
+				Debug.LogWarning("SpawnPool " + poolName + ": " + instance.name + " was not spawned here");
 				return;
 			}
 			spawned.Remove(instance);
-			instance.gameObject.SetActive(false);
-			instance.parent = parent;
 			List<Transform> idle;
 			if (!despawned.TryGetValue(prefabName, out idle)) despawned[prefabName] = idle = new List<Transform>();
 			idle.Add(instance);

@@ -203,6 +203,9 @@ namespace UnityEngine
 		public T[] GetComponents<T>() { return owner.GetComponents<T>(); }
 		public T GetComponentInChildren<T>() { return owner.GetComponentInChildren<T>(); }
 		public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return owner.GetComponentsInChildren<T>(includeInactive); }
+		public void SendMessage(string methodName) { owner.SendMessage(methodName); }
+		public void SendMessage(string methodName, object value) { owner.SendMessage(methodName, value); }
+		public void SendMessage(string methodName, SendMessageOptions options) { owner.SendMessage(methodName, options); }
 		public void SendMessage(string methodName, object value, SendMessageOptions options) { owner.SendMessage(methodName, value, options); }
 	}
 
