@@ -137,7 +137,7 @@ public static class Program
 		{
 			Console.WriteLine("[" + wnd.name + "] " + string.Join(" ", wnd.GetType()
 				.GetMethods(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic)
-				.Where(m => m.Name.StartsWith("OnClick") && m.DeclaringType != typeof(BaseWindow)).Select(m => m.Name).Distinct()));
+				.Where(m => (m.Name.StartsWith("OnClick") || m.Name.EndsWith("Clicked")) && m.DeclaringType != typeof(BaseWindow)).Select(m => m.Name).Distinct()));
 			ShowWidgets(wnd.transform, wnd.transform);
 		}
 		if (GameLevel.Instance)

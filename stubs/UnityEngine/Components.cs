@@ -32,10 +32,11 @@ namespace UnityEngine
 			}
 		}
 
-		/// <summary>Pixels from the bottom left; z is the distance in front of the camera.</summary>
+		/// <summary>Pixels from the bottom left; z is the distance in front of the camera. As in Unity,
+		/// the camera's scale plays no part.</summary>
 		public Vector3 WorldToScreenPoint(Vector3 position)
 		{
-			var p = transform.InverseTransformPoint(position);
+			var p = Quaternion.Inverse(transform.rotation) * (position - transform.position);
 			var r = pixelRect;
 			float half = orthographic ? orthographicSize : Mathf.Max(p.z, 1e-5f) * Mathf.Sin(fieldOfView * 0.5f * Mathf.Deg2Rad) / Mathf.Cos(fieldOfView * 0.5f * Mathf.Deg2Rad);
 			float scale = r.height * 0.5f / half;
@@ -48,7 +49,7 @@ namespace UnityEngine
 			float half = orthographic ? orthographicSize : Mathf.Max(position.z, 1e-5f) * Mathf.Sin(fieldOfView * 0.5f * Mathf.Deg2Rad) / Mathf.Cos(fieldOfView * 0.5f * Mathf.Deg2Rad);
 			float scale = half / (r.height * 0.5f);
 			var local = new Vector3((position.x - r.x - r.width * 0.5f) * scale, (position.y - r.y - r.height * 0.5f) * scale, position.z);
-			return transform.TransformPoint(local);
+			return transform.position + transform.rotation * local;
 		}
 	}
 
