@@ -20,7 +20,7 @@ public static class Program
 			new GameObject("AnalyticsEntry").AddComponent<AnalyticsEntry>();
 		else
 			BuildStartupScene();
-		Wait(1);
+		Wait(2);
 
 		Console.WriteLine("Ready. Commands: show, click <Window> <Handler> [<sender path>], tap, hit gate|pickup|marker, video watched|cut, gui <label>, wait <seconds>, quit");
 		string line;

@@ -75,7 +75,7 @@ public class PlayWnd : BaseWindow
         if (tempFloat > 99)
             tempFloat = 99;
 
-        mLabelJiBai.text = string.Format(Localization.Get("ui_score_desc", true), 1 - tempFloat);
+        mLabelJiBai.text = string.Format(Localization.Get("ui_score_desc", true), 1 + tempFloat);
 
         // Panels are parked off screen (760 above, -500 below), at the same spots ToHide uses, so
         // ToShow always slides them in from there.
