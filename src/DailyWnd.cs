@@ -89,7 +89,7 @@ public class DailyWnd : BaseWindow
 			}
 
 			//填充
-			DailyBase daily = DailyBaseManager.Instance.GetItem(i + 1);
+			DailyBase daily = DailyBaseManager.Instance.GetItem(dayPos);
 			RewardBase reward = RewardBaseManager.Instance.GetItem(daily.Reward);
 
 			// Item rewards show only the ball label; otherwise gold and experience amounts are

@@ -145,8 +145,8 @@ public class FightFinishWnd : BaseWindow
 
             Task FinishTask = Singleton<TaskManager>.Instance.GetItem(GameLevel.Instance.mFinishTaskId);
             TaskItemData NewTask = Singleton<PlayerDataManager>.Instance.CurrentTask();
-            // NewTask is dereferenced without a check, so CurrentTask must return an item here.
-            Task NextTask = Singleton<TaskManager>.Instance.GetItem(NewTask.ID);
+            // NewTask is null once every challenge is cleared; the cleared text is shown then.
+            Task NextTask = NewTask != null ? Singleton<TaskManager>.Instance.GetItem(NewTask.ID) : null;
 
             if (FinishTask != null)
             {

@@ -157,7 +157,8 @@ public class GameLevel : BaseLevel
         mEatCount = 0;
         mChangeRoadCount = 0;
         mCurrentTaskData = Singleton<PlayerDataManager>.Instance.CurrentTask();
-        mCurrentTaskBase = Singleton<TaskManager>.Instance.GetItem(mCurrentTaskData.ID);
+        // Both stay null once every challenge is cleared; the round is still played.
+        mCurrentTaskBase = mCurrentTaskData != null ? Singleton<TaskManager>.Instance.GetItem(mCurrentTaskData.ID) : null;
         mFinishTaskId = 0;
         mHadContinue = false;
 
@@ -551,7 +552,9 @@ public class GameLevel : BaseLevel
         Window<InGameMainWnd>.Instance.mShowLevelUpWndAtInit = Singleton<PlayerDataManager>.Instance.AddExp(Singleton<PlayerDataManager>.Instance.UserAttrib.LastScore, false);
 
         Singleton<PlayerDataManager>.Instance.UserAttrib.Gold += mEatCount;
-        if (mCurrentTaskBase.Type == 1) {
+        if (mCurrentTaskBase == null) {
+        }
+        else if (mCurrentTaskBase.Type == 1) {
             // 1任务:游戏结束
             mCurrentTaskData.Count += 1;
         }
@@ -612,9 +615,9 @@ public class GameLevel : BaseLevel
                 mCurrentTaskData.Count = 0;
             }
         }
-        Debug.Log("finish mCurrentTaskBase.Type"+ mCurrentTaskBase.Type+ " mCurrentTaskData.Count=" + mCurrentTaskData.Count);
+        Debug.Log("finish mCurrentTaskBase.Type"+ mCurrentTaskBase?.Type+ " mCurrentTaskData.Count=" + mCurrentTaskData?.Count);
         // This records the finished task id only; the reward is handled elsewhere.
-        if (mCurrentTaskData.Count >= mCurrentTaskBase.Count) {
+        if (mCurrentTaskBase != null && mCurrentTaskData.Count >= mCurrentTaskBase.Count) {
             OnTaskFinish();
         }
         if(Singleton<PlayerDataManager>.Instance.UserAttrib.NewerTip == 0|| Singleton<PlayerDataManager>.Instance.UserAttrib.NewerTip == 1) {
