@@ -296,6 +296,7 @@ public class FightFinishWnd : BaseWindow
         if (!BaiduGameSDK.VideoIsReady)
         {
             BaiduGameSDK.getVideoView();
+            DOTween.Kill("continue");
             Window<FightFinishWnd>.Close();
             GameLevel.Instance.Continue();
         }
