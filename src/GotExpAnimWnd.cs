@@ -57,6 +57,7 @@ public class GotExpAnimWnd : BaseWindow
             // Clones are started 0.05 s apart. Clone i waits 1 - 0.05*i s before flying, so all
             // clones leave at about the same moment (for example, 0.5 + 1.0 = 1.5 s after the call
             // for clone 0).
+            float startTime = createTime;
             DOVirtual.DelayedCall(createTime, () =>
             {
                 GameObject itemControl = NGUITools.AddChild(mAnimExpParent.gameObject, mSpriteExpControl.gameObject);
@@ -75,9 +76,7 @@ public class GotExpAnimWnd : BaseWindow
                     itemControl.transform.position = Vector3.Lerp(itemControl.transform.position, toPosition, value);
                 }).OnComplete(() =>
                 {
-                    // createTime is captured by the closure, so this reads its final value after
-                    // the loop has ended, not the per-clone value.
-                    DOVirtual.DelayedCall(1f - createTime, () =>
+                    DOVirtual.DelayedCall(1f - startTime, () =>
                     {
                         itemControl.transform.DOMove(nguiPosEnd, 0.5f).OnComplete(() =>
                         {
@@ -107,6 +106,7 @@ public class GotExpAnimWnd : BaseWindow
         float createTime = 0f;
         for (int i = 0; i < count; i++)
         {
+            float startTime = createTime;
             DOVirtual.DelayedCall(createTime, () =>
             {
                 GameObject itemControl = NGUITools.AddChild(mAnimGoldParent.gameObject, mSpriteGoldControl.gameObject);
@@ -121,7 +121,7 @@ public class GotExpAnimWnd : BaseWindow
                     itemControl.transform.position = Vector3.Lerp(itemControl.transform.position, toPosition, value);
                 }).OnComplete(() =>
                 {
-                    DOVirtual.DelayedCall(1f - createTime, () =>
+                    DOVirtual.DelayedCall(1f - startTime, () =>
                     {
                         itemControl.transform.DOMove(nguiPosEnd, 0.5f).OnComplete(() =>
                         {

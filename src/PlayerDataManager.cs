@@ -581,8 +581,7 @@ public class PlayerDataManager : Singleton<PlayerDataManager>
         }
         bool levelUp = false;
 
-        // accountAttrib is not refreshed after a level up, so every level in this loop is charged
-        // the starting level's cost.
+        // Each level is charged its own cost: after a level up the next level's row is used.
         while (mData.UserAttrib.Exp >= accountAttrib.Exp)
         {
             AccountAttrib newaccountAttrib = Singleton<AccountAttribManager>.Instance.GetItem(mData.UserAttrib.AccountLevel + 1);
@@ -592,6 +591,7 @@ public class PlayerDataManager : Singleton<PlayerDataManager>
                 mData.UserAttrib.AccountLevel++;
 
                 AddRewardBase(Singleton<RewardBaseManager>.Instance.GetItem(newaccountAttrib.ClearReward));
+                accountAttrib = newaccountAttrib;
 
                 levelUp = true;
             }

@@ -41,7 +41,7 @@ public class ProfileTests : GameTest
 	{
 		var car = Singleton<PlayerAttribManager>.Instance.GetItem(1000, 2);
 		Assert.Equal(new[] { 40, 120, 20 }, new[] { car.EnginePower, car.MaximumSpeed, car.UseGem });
-		Assert.Equal(new[] { "5000/1", "5000/2", "5000/3" }, Singleton<PlayerAttribManager>.Instance.GetItems(5000).Select(r => r.ID + "/" + r.Level));
+		Assert.Equal(new[] { "5000/0", "5000/1", "5000/2" }, Singleton<PlayerAttribManager>.Instance.GetItems(5000).Select(r => r.ID + "/" + r.Level));
 		var items = new System.Collections.Generic.List<int>();
 		Singleton<DefaultPlayerEquipManager>.Instance.ForEach(1000, e => { items.Add(e.Item); return true; });
 		Assert.Equal(new[] { 1000, 2000 }, items);

@@ -300,4 +300,19 @@ public class ScreensTests : GameTest
 		Restart();
 		Assert.False(Window<GuideWnd>.Exist);
 	}
+
+	[Fact]
+	public void FlyingIconsLeaveTogetherForTheirTarget()
+	{
+		Boot();
+		var anim = Window<GotExpAnimWnd>.Open();
+		var to = new Vector3(0.5f, 0.8f, 0);
+		anim.SetAnimGoldPosition(Vector3.zero, to, 10);
+		Run("wait 1.4");
+		var icons = anim.transform.Find("AnimGoldParent").Cast<Transform>().Where(t => t.gameObject.activeSelf).ToList();
+		Assert.Equal(10, icons.Count);
+		Assert.All(icons, t => Assert.True(Vector3.Distance(t.position, to) > 0.5f));
+		Run("wait 0.7");
+		Assert.All(icons, t => Assert.True(Vector3.Distance(t.position, to) < 0.01f));
+	}
 }
