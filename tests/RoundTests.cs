@@ -145,4 +145,18 @@ public class RoundTests : GameTest
 		Assert.Equal(2, User.TotalPlayCount);
 		Assert.False(Window<FightFinishWnd>.Exist);
 	}
+
+	[Fact]
+	public void TheCameraIsPutOnItsTargetAndFollowsTheBall()
+	{
+		Boot();
+		var camera = Camera.main.transform;
+		var target = GameObject.Find("CameraTarget").transform;
+		Assert.Same(target, camera.GetComponent<ChaseCamera>().target);
+		Assert.True(Vector3.Distance(camera.position, target.position) < 0.1f);
+
+		Run(Start, "wait 1.2", "tap", "tap", "tap", "tap", "wait 4");
+		Assert.True(target.position.z > 20);
+		Assert.True(Vector3.Distance(camera.position, target.position) < 5);
+	}
 }

@@ -114,7 +114,7 @@ namespace UnityEngine
 	public class Animator : Behaviour { public float speed = 1; }
 	public class Light : Behaviour { public float intensity = 1; }
 	public class Rigidbody : Component { public bool freezeRotation; }
-	public class Collider : Component { public bool isTrigger; }
+	public class Collider : Component { }
 
 	public class Texture : Object
 	{

@@ -240,8 +240,6 @@ namespace UnityEngine
 			var args = m.GetParameters().Length == 0 ? null : new[] { value };
 			return StartCoroutine((IEnumerator)m.Invoke(this, args));
 		}
-
-		public void StopAllCoroutines() { EngineLoop.coroutines.RemoveAll(c => c.owner == this); }
 	}
 
 	[AttributeUsage(AttributeTargets.Class)]
@@ -249,12 +247,6 @@ namespace UnityEngine
 	{
 		public AddComponentMenu(string menuName) { }
 	}
-
-	[AttributeUsage(AttributeTargets.Field)]
-	public sealed class SerializeField : Attribute { }
-
-	[AttributeUsage(AttributeTargets.Field)]
-	public sealed class HideInInspector : Attribute { }
 }
 
 namespace AOT

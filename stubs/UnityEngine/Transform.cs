@@ -115,13 +115,6 @@ namespace UnityEngine
 
 		public int GetSiblingIndex() { return mParent == null ? 0 : mParent.children.IndexOf(this); }
 
-		public void SetSiblingIndex(int index)
-		{
-			if (mParent == null) return;
-			mParent.children.Remove(this);
-			mParent.children.Insert(Mathf.Clamp(index, 0, mParent.children.Count), this);
-		}
-
 		public IEnumerator GetEnumerator() { return children.ToList().GetEnumerator(); }
 	}
 }
