@@ -553,6 +553,7 @@ public class GameLevel : BaseLevel
 
         Singleton<PlayerDataManager>.Instance.UserAttrib.Gold += mEatCount;
         if (mCurrentTaskBase == null) {
+            // 全部挑战已完成
         }
         else if (mCurrentTaskBase.Type == 1) {
             // 1任务:游戏结束

@@ -74,7 +74,7 @@ namespace UnityEngine
 		{
 			foreach (var mb in behaviours.ToArray())
 				if (mb.started && mb.enabled && !mb.destroyed && mb.gameObject.Live)
-					Invoke(mb, message, null, false);
+					Invoke(mb, message, null);
 		}
 
 		internal static MethodInfo FindMethod(Type type, string name)
@@ -89,7 +89,7 @@ namespace UnityEngine
 		}
 
 		/// <summary>Calls a message method if the behaviour has it; true when it had one.</summary>
-		internal static bool Invoke(MonoBehaviour mb, string name, object value, bool withValue)
+		internal static bool Invoke(MonoBehaviour mb, string name, object value)
 		{
 			var m = FindMethod(mb.GetType(), name);
 			if (m == null) return false;
@@ -122,8 +122,8 @@ namespace UnityEngine
 			if (mb == null || mb.awoken) return;
 			mb.awoken = true;
 			behaviours.Add(mb);
-			Invoke(mb, "Awake", null, false);
-			if (mb.enabled && !mb.destroyed && mb.gameObject.Live) Invoke(mb, "OnEnable", null, false);
+			Invoke(mb, "Awake", null);
+			if (mb.enabled && !mb.destroyed && mb.gameObject.Live) Invoke(mb, "OnEnable", null);
 		}
 
 		internal static void ActivationChanged(GameObject go, bool live)
@@ -133,7 +133,7 @@ namespace UnityEngine
 				var mb = c as MonoBehaviour;
 				if (mb == null || mb.destroyed) continue;
 				if (live && !mb.awoken) Wake(mb);
-				else if (mb.awoken && mb.enabled) Invoke(mb, live ? "OnEnable" : "OnDisable", null, false);
+				else if (mb.awoken && mb.enabled) Invoke(mb, live ? "OnEnable" : "OnDisable", null);
 				if (!live) coroutines.RemoveAll(co => co.owner == mb);
 			}
 			foreach (var child in go.transform.children.ToArray())
@@ -169,8 +169,8 @@ namespace UnityEngine
 			var mb = c as MonoBehaviour;
 			if (mb != null && mb.awoken)
 			{
-				if (mb.enabled && mb.gameObject.Live) Invoke(mb, "OnDisable", null, false);
-				Invoke(mb, "OnDestroy", null, false);
+				if (mb.enabled && mb.gameObject.Live) Invoke(mb, "OnDisable", null);
+				Invoke(mb, "OnDestroy", null);
 				behaviours.Remove(mb);
 				coroutines.RemoveAll(co => co.owner == mb);
 			}

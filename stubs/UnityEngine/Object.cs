@@ -160,7 +160,7 @@ namespace UnityEngine
 		{
 			bool received = false;
 			foreach (var c in components.OfType<MonoBehaviour>().ToArray())
-				received |= EngineLoop.Invoke(c, methodName, value, true);
+				received |= EngineLoop.Invoke(c, methodName, value);
 			if (!received && options == SendMessageOptions.RequireReceiver)
 				Debug.LogError("SendMessage " + methodName + " has no receiver!");
 		}
@@ -221,7 +221,7 @@ namespace UnityEngine
 				if (mEnabled == value) return;
 				mEnabled = value;
 				if (owner != null && owner.Live && this is MonoBehaviour mb && mb.awoken)
-					EngineLoop.Invoke(mb, value ? "OnEnable" : "OnDisable", null, false);
+					EngineLoop.Invoke(mb, value ? "OnEnable" : "OnDisable", null);
 			}
 		}
 	}
