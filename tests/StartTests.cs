@@ -15,6 +15,7 @@ public class StartTests : GameTest
 		Assert.True(Window<InGameMainWnd>.Exist);
 		Assert.True(new[] { Window<RoadWnd>.Exist, Window<BallWnd>.Exist, Window<PlayWnd>.Exist, Window<RankWnd>.Exist, Window<GameSettingWnd>.Exist }.All(x => x));
 		Assert.False(Window<LoadingWnd>.Exist);
+		Assert.False(Window<EmptyForLoadingWnd>.Exist);
 		Assert.Equal("1", Text(Window<InGameMainWnd>.Instance, "AnchorTop/GameObject/SpriteLv/LabelLv"));
 		Assert.Equal("10", Text(Window<InGameMainWnd>.Instance, "AnchorTop/GameObject/SpriteZuan/LabelZuan"));
 		Assert.Equal(1000, User.Role);
@@ -70,6 +71,13 @@ public class StartTests : GameTest
 
 		Window<TestWnd>.Close();
 		Assert.Equal(new[] { "closed", "handler, open: False" }, TestWnd.Calls);
+
+		// The loading cover that nothing closes closes itself after 5 s.
+		GlobalScript.ShowLoadingStart();
+		Run("wait 4.8");
+		Assert.True(Window<EmptyForLoadingWnd>.Exist);
+		Run("wait 0.3");
+		Assert.False(Window<EmptyForLoadingWnd>.Exist);
 		Assert.DoesNotContain(second, WindowRoot.Instance.BaseWindows);
 		Run("wait 0.1");
 		Assert.False(second);
