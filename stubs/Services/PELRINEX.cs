@@ -37,11 +37,6 @@ namespace PELRINEX
 		public PELRINEXVideoAdEndCallback endCallback;
 		public PELRINEXVideoAdErrorCallback errorCallback;
 
-		public void OnAdPlayable(PELRINEXVideoAdPlayableCallback callback) { playableCallback = callback; }
-		public void OnAdStart(PELRINEXVideoAdStartCallback callback) { startCallback = callback; }
-		public void OnAdEnd(PELRINEXVideoAdEndCallback callback) { endCallback = callback; }
-		public void OnAdError(PELRINEXVideoAdErrorCallback callback) { errorCallback = callback; }
-
 		public void VideoAdPlayable() { if (playableCallback != null) playableCallback(); }
 		public void VideoAdStart() { if (startCallback != null) startCallback(); }
 		public void VideoAdEnd(bool isSuccessfulView, bool isCallToActionClicked) { if (endCallback != null) endCallback(isSuccessfulView, isCallToActionClicked); }
