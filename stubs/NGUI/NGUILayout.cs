@@ -88,10 +88,9 @@ public class UIScrollView : MonoBehaviour
 		transform.localPosition = mStart;
 	}
 
-	// Nothing is clipped, so content is never out of bounds; false means nothing moved.
-	public bool RestrictWithinBounds(bool instant)
+	// Nothing is clipped here, so content never lies out of bounds and nothing moves.
+	public void RestrictWithinBounds(bool instant)
 	{
-		return false;
 	}
 }
 
