@@ -230,16 +230,15 @@ public class BallWnd : BaseWindow
 			return;
 		}
 
-		// Gold is deducted before the draw, so a null target further down returns with the gold
-		// already spent and nothing saved here.
-		PlayerDataManager.Instance.UserAttrib.Gold -= value;
 		int[] random = ChestRandomManager.Instance.GetItem(1).Random;
 		ItemBase target = ItemBaseManager.Instance.GetItem(RandomUnitBaseID(random));
 
+		// Gold is deducted once the draw gave a ball, so a null target costs nothing.
 		if (target == null)
 		{
 			return;
 		}
+		PlayerDataManager.Instance.UserAttrib.Gold -= value;
 
 		// Computed before AddItem, because once the item is added this test is always false.
 		bool first = !PlayerDataManager.Instance.BackPack.ExistItemWaitBase(target.ID);

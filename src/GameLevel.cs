@@ -425,9 +425,9 @@ public class GameLevel : BaseLevel
         // The mesh for colour cycling comes from the first gate only. The gates share the
         // material, so tinting sharedMaterial recolours all of them.
         mObstacleMesh = mObstacleList[0].GetComponentInChildren<MeshRenderer>();
-        // This needs the best-score marker to have been placed, which only happens when the gate
-        // count reaches BestScoreValue before the spline runs out.
-        mBestScoreMesh = mObstacleBestScore.GetComponentInChildren<MeshRenderer>();
+        // The best-score marker is only placed when the gate count reaches BestScoreValue before
+        // the spline runs out; without it there is no mesh to tint.
+        mBestScoreMesh = mObstacleBestScore ? mObstacleBestScore.GetComponentInChildren<MeshRenderer>() : null;
     }
 
     public void start() {

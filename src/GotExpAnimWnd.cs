@@ -42,7 +42,7 @@ public class GotExpAnimWnd : BaseWindow
 
         // Clears leftovers from an earlier call. The template is inactive, so it is skipped and
         // kept.
-        for (int i = 0; i < mAnimExpParent.childCount; i++)
+        for (int i = mAnimExpParent.childCount - 1; i >= 0; i--)
         {
             Transform child = mAnimExpParent.GetChild(i);
             if (child && child.gameObject.activeSelf)
@@ -94,7 +94,7 @@ public class GotExpAnimWnd : BaseWindow
         NGUITools.PlaySound(auidoClipMoney);
 
         // Same cleanup and staggering as the experience effect, using the gold template.
-        for (int i = 0; i < mAnimGoldParent.childCount; i++)
+        for (int i = mAnimGoldParent.childCount - 1; i >= 0; i--)
         {
             Transform child = mAnimGoldParent.GetChild(i);
             if (child && child.gameObject.activeSelf)

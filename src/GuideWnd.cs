@@ -165,7 +165,7 @@ public class GuideWnd : BaseWindow
 		}
 
 		// 执行当前引导的初始化方法
-		if (!string.IsNullOrEmpty(mCurrentGuide.SendMessage))
+		if (!string.IsNullOrEmpty(mCurrentGuide.SendMessage) && mWindow)
 		{
 			mWindow.SendMessage(mCurrentGuide.SendMessage, mCurrentGuide,
 				SendMessageOptions.DontRequireReceiver);

@@ -63,10 +63,10 @@ public class InGameMainWnd : BaseWindow
 		this.UpdateGoldExp(false);
 
 		var time = Singleton<PlayerDataManager>.Instance.LastSigninTime;
-		// Only the day of the month is compared. The reward is granted at most once per call of
-		// Awake when the day changed, and the sign-in count is bumped before the lookup so the
-		// daily table is indexed from the new count.
-		if(time.Day != System.DateTime.Now.Day)
+		// The calendar date is compared. The reward is granted at most once per call of Awake
+		// when the day changed, and the sign-in count is bumped before the lookup so the daily
+		// table is indexed from the new count.
+		if(time.Date != System.DateTime.Now.Date)
 		{
 			Singleton<PlayerDataManager>.Instance.UserAttrib.SigninCount++;
 			Singleton<PlayerDataManager>.Instance.UserAttrib.LastSigninTime = System.DateTime.Now.Ticks;
@@ -214,11 +214,13 @@ public class InGameMainWnd : BaseWindow
 		if(mSelectButtonIdx == 2)
 		{
 			// Starting is refused until the level has placed the ball, so a click that comes too
-			// early does nothing.
+			// early does nothing. The start takes the ball, so a second click before the round
+			// begins does nothing either.
 			if(!GameLevel.Instance.mInitBallPos)
 			{
 				return;
 			}
+			GameLevel.Instance.mInitBallPos = false;
 			this.ToHide();
 
 			MainScript.Instance.StopBackgroundMusic();

@@ -116,6 +116,7 @@ public class MainScript : MonoBehaviour
         if (clip == null)
             return;
 
+        DOTween.Kill("music");
         mAudioSource.clip = clip;
         mAudioSource.volume = 0;
         mAudioSource.Play();
@@ -132,6 +133,7 @@ public class MainScript : MonoBehaviour
         if (mAudioSource == null || clip == null)
             return;
 
+        DOTween.Kill("music");
         mAudioSource.clip = clip;
         mAudioSource.volume = 0;
         mAudioSource.Play();
@@ -144,7 +146,8 @@ public class MainScript : MonoBehaviour
 
     /// <summary>
     /// Fades out over 0.8 seconds and stops only after the fade completes, so the clip stays
-    /// assigned for ReplayBackgroundMusic.
+    /// assigned for ReplayBackgroundMusic. Playing again kills this fade, so it can't stop the
+    /// new music.
     /// </summary>
     public void StopBackgroundMusic()
     {
@@ -157,7 +160,7 @@ public class MainScript : MonoBehaviour
         }).OnComplete(delegate ()
         {
             mAudioSource.Stop();
-        }).SetEase(Ease.Linear);
+        }).SetEase(Ease.Linear).SetId("music");
     }
 
     public void ReplayBackgroundMusic()
@@ -165,6 +168,7 @@ public class MainScript : MonoBehaviour
         if (mAudioSource == null)
             return;
 
+        DOTween.Kill("music");
         mAudioSource.Play();
         // Starts from the current volume rather than zero, so resuming after a partial fade-out
         // does not jump.
@@ -205,6 +209,8 @@ public class MainScript : MonoBehaviour
         // here, while the existence check still uses the full path.
         newPath = path.Replace(Application.persistentDataPath + "/", string.Empty);
 
+        // A file left by an earlier capture would end the wait at once.
+        File.Delete(path);
         Application.CaptureScreenshot(newPath);
         float endtime = Time.time;
         bool success = false;

@@ -13,8 +13,17 @@ public class RewardWnd : BaseWindow
     /// </summary>
     public void BindRewardBase(RewardBase rewardBase)
     {
-        // Each call adds rows to the grid without clearing earlier ones.
         mLabelName.text = rewardBase.RewardName;
+
+        // Rows from an earlier reward are cleared; the hidden template is kept.
+        for (int i = mItemGrid.transform.childCount - 1; i >= 0; i--)
+        {
+            UnityEngine.Transform child = mItemGrid.transform.GetChild(i);
+            if (child != mItemControl)
+            {
+                NGUITools.Destroy(child.gameObject);
+            }
+        }
 
         if (rewardBase.Gold > 0)
         {

@@ -121,16 +121,16 @@ public class Window<T> where T : BaseWindow
 			WindowRoot.Instance.BaseWindows.Remove(mInstance);
 		}
 
-		// The instance is cleared before OnClose runs, so the callback can open this window type
-		// again.
+		// The instance and the handler are cleared before OnClose runs, so the callback can open
+		// this window type again with a handler of its own.
 		mInstance.OnWindowClose();
 		mInstance = null;
-		if (OnClose != null)
-		{
-			OnClose();
-		}
-
+		Action onClose = OnClose;
 		OnClose = null;
+		if (onClose != null)
+		{
+			onClose();
+		}
 	}
 
 	/// <summary>

@@ -18,9 +18,9 @@ public class lightScript : MonoBehaviour
     {
         if (Impact)
         {
-            // The step scales with frame rate. At 60 fps one frame removes 60 × 49 × 0.0001 ≈
-            // 0.29, so the light is gone in about 24 frames.
-            gameObject.GetComponent<Light>().intensity -= ((1/Time.deltaTime) * Sqr) * 0.0001f;
+            // The step scales with frame time: a second removes 49 × 0.36 ≈ 17.6, so the light is
+            // gone in about 0.4 s (24 frames at 60 fps).
+            gameObject.GetComponent<Light>().intensity -= (Time.deltaTime * Sqr) * 0.36f;
             if (gameObject.GetComponent<Light>().intensity <= 0)
             {
                 Destroy(gameObject);

@@ -18,9 +18,9 @@ public class lightScriptLong : MonoBehaviour
     {
         if (Impact)
         {
-            // At 60 fps one frame removes 60 × 25 × 0.00005 = 0.075, so the light lasts about 67
-            // frames.
-            gameObject.GetComponent<Light>().intensity -= ((1 / Time.deltaTime) * Sqr) * 0.00005f;
+            // A second removes 25 × 0.18 = 4.5, so the light lasts about 1.1 s (67 frames at 60
+            // fps).
+            gameObject.GetComponent<Light>().intensity -= (Time.deltaTime * Sqr) * 0.18f;
             if (gameObject.GetComponent<Light>().intensity <= 0)
             {
                 Destroy(gameObject);

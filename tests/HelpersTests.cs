@@ -139,9 +139,11 @@ public class HelpersTests : GameTest
 		Boot();
 		Localization.language = "English";
 		var reward = Window<RewardWnd>.Open();
+		Func<string> rows = () => Text(reward, c + "LabelName") + " " + string.Join(" ", Find<UIGrid>(reward, c + "ItemGrid").GetChildList().Select(r => r.GetComponent<UILabel>().text));
 		reward.BindRewardBase(RewardBaseManager.Instance.GetItem(201));
-		var rows = Find<UIGrid>(reward, c + "ItemGrid").GetChildList().Select(r => r.GetComponent<UILabel>().text);
-		Assert.Equal("签到第1天 金币: 25 经验: 12", Text(reward, c + "LabelName") + " " + string.Join(" ", rows));
+		Assert.Equal("签到第1天 金币: 25 经验: 12", rows());
+		reward.BindRewardBase(RewardBaseManager.Instance.GetItem(102));
+		Assert.Equal("升级奖励2 金币: 100", rows());
 		var msg = Window<MessageWnd>.Open();
 		Func<string> look = () => Text(msg, c + "LabelTitle") + "|" + Text(msg, c + "LabelContent") + "|"
 			+ msg.transform.Find(c + "ItemGrid/ButtonConfirm").gameObject.activeSelf + msg.transform.Find(c + "ItemGrid/ButtonCancel").gameObject.activeSelf;
@@ -330,6 +332,15 @@ public class HelpersTests : GameTest
 		Assert.True(!flash.gameObject && glow.gameObject);
 		Frames(10);
 		Assert.False(glow.gameObject);
+
+		// The fade follows time, not frames: three frames at 30 fps take what six at 60 fps take.
+		flash = new GameObject("Flash").AddComponent<Light>();
+		flash.gameObject.AddComponent<lightScript>();
+		glow = new GameObject("Glow").AddComponent<Light>();
+		glow.gameObject.AddComponent<lightScriptLong>();
+		for (int i = 0; i < 3; i++) EngineLoop.Frame(1 / 30f);
+		Assert.Equal(7 - 6 * 0.294f, flash.intensity, 3);
+		Assert.Equal(5 - 6 * 0.075f, glow.intensity, 3);
 	}
 
 	[Fact]

@@ -86,12 +86,17 @@ public class RoundTests : GameTest
 	{
 		Boot();
 		User.ScoreBuffer.AddRange(Enumerable.Range(101, 15));
-		User.BestScore = 200;
+		User.BestScore = 1000;
 		Run(Start, "wait 1.2", "tap", "tap", "tap", "tap", "wait 6", "hit gate", "wait 2.6");
 
 		int score = GameLevel.Instance.mPassIdx;
 		Assert.Equal(Enumerable.Range(102, 14).Append(score), Saved().UserAttrib.ScoreBuffer);
-		Assert.Equal(200, Saved().UserAttrib.BestScore);
+		Assert.Equal(1000, Saved().UserAttrib.BestScore);
+
+		// A best beyond the last gate gets no marker, and the next round still runs.
+		Run("wait 8", Start, "wait 1.2", "tap", "wait 6");
+		Assert.Single(GameObject.Find("Obstacle").GetComponentsInChildren<TriggerBestScore>());
+		Assert.True(GameLevel.Instance.mPassIdx > 0);
 	}
 
 	[Fact]

@@ -98,6 +98,16 @@ public class ScreensTests : GameTest
 		Assert.False(Window<RandomBallWnd>.Exist);
 		Assert.Equal(9, User.Gold);
 		Assert.Equal(0, User.RollCount);
+
+		// A draw of a quality that no ball has gives nothing and costs nothing.
+		var chest = ChestRandomManager.Instance.GetItem(1);
+		int[] weights = chest.Random;
+		chest.Random = new[] { 0, 0, 0, 0, 0, 1 };
+		User.Gold = 100;
+		Run("click BallWnd OnClickRandomBall");
+		chest.Random = weights;
+		Assert.Equal(100, User.Gold);
+		Assert.False(Window<RandomBallWnd>.Exist);
 	}
 
 	[Fact]
@@ -197,6 +207,12 @@ public class ScreensTests : GameTest
 		Run("wait 2");
 		var music = MainScript.Instance.GetComponent<AudioSource>();
 		Assert.Equal("mainbg", music.clip.name);
+		Assert.True(music.isPlaying);
+		Assert.Equal(0.35f, music.volume, 3);
+		// Music played again during a fade-out keeps playing: the old fade no longer stops it.
+		MainScript.Instance.StopBackgroundMusic();
+		MainScript.Instance.PlayBackgroundMusic("mainbg");
+		Run("wait 2");
 		Assert.True(music.isPlaying);
 		Assert.Equal(0.35f, music.volume, 3);
 

@@ -159,6 +159,14 @@ public class ServicesTests : GameTest
 		Assert.Equal("我在异次元冲刺中获得了42分，赶紧来挑战我吧!!", (string)share["text"]);
 		Assert.Equal(png, (string)share["imagePath"]);
 		Assert.Contains("BaiduGameSDK.showToast: ResponseState.Success", log);
+
+		// A file left from the earlier share is not shared again: the share waits for the new capture.
+		File.WriteAllText(png, "old");
+		Run("click PlayWnd OnClickButtonShare AnchorCenter/ButtonShare");
+		Assert.Single(Log.ToString().Split('\n'), l => l.Contains("ShareSDK.ShowPlatformList"));
+		Assert.NotEqual("old", File.ReadAllText(png));
+		Run("wait 0.1");
+		Assert.Equal(2, Log.ToString().Split('\n').Count(l => l.Contains("ShareSDK.ShowPlatformList")));
 	}
 
 	[Fact]
