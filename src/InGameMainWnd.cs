@@ -214,8 +214,8 @@ public class InGameMainWnd : BaseWindow
 		if(mSelectButtonIdx == 2)
 		{
 			// Starting is refused until the level has placed the ball, so a click that comes too
-			// early does nothing. The start takes the ball, so a second click before the round
-			// begins does nothing either.
+			// early does nothing. A press takes the ball's ready flag, so a second click before the
+			// round begins does nothing either.
 			if(!GameLevel.Instance.mInitBallPos)
 			{
 				return;
