@@ -67,8 +67,8 @@ public class Item : ICommand
 
     public EquipItem ToEquipItem ()
     {
-        // Only MainType 1 items become equipment. Before Init it always returns null.
-        return ItemBase != null && ItemBase.MainType == 1 ? new EquipItem (this) : null;
+        // Only equipment items become EquipItems. Before Init it always returns null.
+        return ItemBase != null && ItemBase.MainType == (int)ItemType.Equipment ? new EquipItem (this) : null;
     }
 }
 
@@ -93,8 +93,8 @@ public class ItemAttrib : ICommand
 
     public bool PlayerEquiped
     {
-        // Only the value 1 counts as equipped.
-        get { return Equiped == 1; }
+        // Only Put_On counts as equipped.
+        get { return Equiped == (int)PlayerEquipeState.Put_On; }
     }
 
     public ItemAttrib()

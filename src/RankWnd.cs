@@ -91,8 +91,8 @@ public class RankWnd : BaseWindow
 
         foreach (var item in Singleton<ItemBaseManager>.Instance.GetAllItem())
         {
-            // SubType 2 marks a road item, the same filter RoadWnd uses.
-            if (item.SubType != 2)
+            // Road items only, the same filter RoadWnd uses.
+            if (item.SubType != (int)EItemSubType.ROAD)
                 continue;
             roadMax++;
 

@@ -62,7 +62,7 @@ public class RoadWnd : BaseWindow
         int max = 0;
         foreach (var item in Singleton<ItemBaseManager>.Instance.GetAllItem())
         {
-            if (item.SubType != 2)
+            if (item.SubType != (int)EItemSubType.ROAD)
                 continue;
             max++;
 
@@ -81,7 +81,7 @@ public class RoadWnd : BaseWindow
 
         foreach (var attrib in Singleton<ItemBaseManager>.Instance.GetAllItem())
         {
-            if (attrib.SubType != 2)
+            if (attrib.SubType != (int)EItemSubType.ROAD)
                 continue;
 
             GameObject go = NGUITools.AddChild(mItemGrid.gameObject, mItemControl.gameObject);

@@ -110,35 +110,35 @@ public class SceneHelper
             {
                 var item = playerData.Packages.BackPack.AddItem(
                     tmpRandomAI.ItemBaseI[UnityEngine.Random.Range(0, tmpRandomAI.ItemBaseI.Length)], 1);
-                item.Attrib.Equiped = 1;
+                item.Attrib.Equiped = (int)PlayerEquipeState.Put_On;
             }
 
             if (tmpRandomAI.ItemBaseII != null)
             {
                 var item = playerData.Packages.BackPack.AddItem(
                     tmpRandomAI.ItemBaseII[UnityEngine.Random.Range(0, tmpRandomAI.ItemBaseII.Length)], 1);
-                item.Attrib.Equiped = 1;
+                item.Attrib.Equiped = (int)PlayerEquipeState.Put_On;
             }
 
             if (tmpRandomAI.ItemBaseIII != null)
             {
                 var item = playerData.Packages.BackPack.AddItem(
                     tmpRandomAI.ItemBaseIII[UnityEngine.Random.Range(0, tmpRandomAI.ItemBaseIII.Length)], 1);
-                item.Attrib.Equiped = 1;
+                item.Attrib.Equiped = (int)PlayerEquipeState.Put_On;
             }
 
             if (tmpRandomAI.ItemBaseIV != null)
             {
                 var item = playerData.Packages.BackPack.AddItem(
                     tmpRandomAI.ItemBaseIV[UnityEngine.Random.Range(0, tmpRandomAI.ItemBaseIV.Length)], 1);
-                item.Attrib.Equiped = 1;
+                item.Attrib.Equiped = (int)PlayerEquipeState.Put_On;
             }
 
             if (tmpRandomAI.ItemBaseV != null)
             {
                 var item = playerData.Packages.BackPack.AddItem(
                     tmpRandomAI.ItemBaseV[UnityEngine.Random.Range(0, tmpRandomAI.ItemBaseV.Length)], 1);
-                item.Attrib.Equiped = 1;
+                item.Attrib.Equiped = (int)PlayerEquipeState.Put_On;
             }
 
             // Init runs after the equipment is added, so it can use the equipped items.
