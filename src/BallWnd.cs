@@ -52,7 +52,7 @@ public class BallWnd : BaseWindow
 	{
 		mLabelPrice.text = PlayerDataManager.Instance.GetRandomABallGold().ToString();
 		// The toggle mirrors the saved flag; any positive value counts as on.
-		mToggleRandom.value = PlayerDataManager.Instance.UserAttrib.RandBall > 0 ? true : false;
+		mToggleRandom.value = PlayerDataManager.Instance.UserAttrib.RandBall > 0;
 
 		int id = 0;
 		foreach (UnitBase unit in UnitBaseManager.Instance.GetAllItem())

@@ -31,10 +31,10 @@ public class GameSettingWnd : BaseWindow
 	private void Init()
 	{
 		// Any volume above zero counts as on, so a partial volume still shows the toggle enabled.
-		mToggleSound.value = NGUITools.soundVolume > 0f ? true : false;
+		mToggleSound.value = NGUITools.soundVolume > 0f;
 		// The music toggle is read from the saved SoundVolume field, but the toggle handler
 		// changes only the live music volume and never saves that field.
-		mToggleMusic.value = PlayerDataManager.Instance.UserAttrib.SoundVolume > 0 ? true : false;
+		mToggleMusic.value = PlayerDataManager.Instance.UserAttrib.SoundVolume > 0;
 	}
 
 	private void OnClickToggleSound(GameObject sender)

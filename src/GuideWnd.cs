@@ -207,7 +207,7 @@ public class GuideWnd : BaseWindow
 		mControl.gameObject.SetActive(true);
 
 		// 克隆一个控件
-		mCloneControl = Instantiate(mControl.gameObject) as GameObject;
+		mCloneControl = Instantiate(mControl.gameObject);
 
 		// UIToggle有额外消息，需要去除(后续自动加一个UIForwardEvents消息组件中)
 		UIToggle toggle = mCloneControl.GetComponent<UIToggle>();

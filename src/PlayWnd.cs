@@ -101,8 +101,8 @@ public class PlayWnd : BaseWindow
             Task task = Singleton<TaskManager>.Instance.GetItem(mCurrentTaskData.ID);
             mLabelTaskName.text = string.Format(Localization.Get("ui_challenge2", true), task.Id);
             mLabelTaskDesc.text = string.Format((Localization.Get(Singleton<TaskTypeManager>.Instance.GetItem(task.Type).Desc, true) + " (" + mCurrentTaskData.Count + "/" + task.Count + ")"), task.Target, task.Target2, task.Count);
-            // Float casts avoid integer division: 3 of 5 gives 0.6 rather than 0.
-            mTaskSlider.value = (float)mCurrentTaskData.Count / (float)task.Count;
+            // The float cast avoids integer division: 3 of 5 gives 0.6 rather than 0.
+            mTaskSlider.value = (float)mCurrentTaskData.Count / task.Count;
         }
         else
         {
@@ -183,12 +183,12 @@ public class PlayWnd : BaseWindow
         UITweener animScore = transform.GetComponent<UITweener>("AnchorCenter");
         animScore.transform.DOLocalMove(new Vector3(0, 760f, 0), 0.5f).OnComplete(delegate()
         {
-        }).SetEase((Ease.OutCirc));
+        }).SetEase(Ease.OutCirc);
 
         UITweener animTask = transform.GetComponent<UITweener>("AnchorBottom/GameObject");
         animTask.transform.DOLocalMove(new Vector3(0, -500, 0), 0.5f).OnComplete(delegate()
         {
-        }).SetEase((Ease.OutCirc));
+        }).SetEase(Ease.OutCirc);
     }
 
     public void ToShow()
@@ -205,12 +205,12 @@ public class PlayWnd : BaseWindow
                     BaiduGameSDK.getBlockView();
                 }
             }
-        }).SetEase((Ease.OutCirc));
+        }).SetEase(Ease.OutCirc);
 
         UITweener animTask = transform.GetComponent<UITweener>("AnchorBottom/GameObject");
         animTask.transform.DOLocalMove(new Vector3(0, 0, 0), 0.5f).OnComplete(delegate()
         {
-        }).SetEase((Ease.OutCirc));
+        }).SetEase(Ease.OutCirc);
     }
 
     private void OnClickButtonShare(GameObject sender)

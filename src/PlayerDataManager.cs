@@ -642,7 +642,7 @@ public class PlayerDataManager : Singleton<PlayerDataManager>
     {
         // The cost grows by 10 per roll: with a RollCount of 0 it costs 10, and with 2 it costs
         // 30.
-        return (int)(Singleton<PlayerDataManager>.Instance.UserAttrib.RollCount+1) * 10;
+        return (Singleton<PlayerDataManager>.Instance.UserAttrib.RollCount+1) * 10;
     }
 
     /// <summary>

@@ -32,7 +32,7 @@ public static class PoolPrefabHelper
                 return null;
             }
 
-            GameObject obj = Object.Instantiate(tmpPrefab, pos, rot) as GameObject;
+            GameObject obj = Object.Instantiate(tmpPrefab, pos, rot);
             return obj.transform;
         }
 
@@ -63,7 +63,7 @@ public static class PoolPrefabHelper
                 return null;
             }
 
-            GameObject obj = Object.Instantiate(tmpPrefab, pos, rot) as GameObject;
+            GameObject obj = Object.Instantiate(tmpPrefab, pos, rot);
             // On the fallback path the parent is set after instantiation, so the object keeps its
             // world position.
             obj.transform.parent = parent;

@@ -56,7 +56,7 @@ public class RoadWnd : BaseWindow
     private void Init()
     {
         // RandRoad is stored as an int; any value above 0 means the toggle is on.
-        mToggleRandom.value = Singleton<PlayerDataManager>.Instance.UserAttrib.RandRoad > 0 ? true : false;
+        mToggleRandom.value = Singleton<PlayerDataManager>.Instance.UserAttrib.RandRoad > 0;
 
         int count = 0;
         int max = 0;
@@ -102,7 +102,7 @@ public class RoadWnd : BaseWindow
             Transform parentBtn = go.transform.Find("Button");
 
             UITexture imgTexture = parentBtn.GetComponent<UITexture>("Background");
-            imgTexture.mainTexture = tex as Texture2D;
+            imgTexture.mainTexture = tex;
 
             UISprite spriteLock = go.transform.GetComponent<UISprite>("SpriteLock");
 

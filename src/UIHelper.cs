@@ -78,7 +78,7 @@ public static class UIHelper
     /// </summary>
     public static string GetTime(int time)
     {
-        float keepTime = (float) time*0.001f;
+        float keepTime = time*0.001f;
 
         int hour = (int) keepTime/3600;
         int min = ((int) keepTime - hour*3600)/60;
