@@ -198,7 +198,7 @@ public class GameLevel : BaseLevel
         int randomSpline = UnityEngine.Random.Range(0, mGenerators.childCount);
         Transform mGenerator = mGenerators.GetChild(randomSpline);
         mGenerator.gameObject.SetActive(true);
-        mRoadMesh = mGenerator.transform.GetComponent<MeshRenderer>("Line");
+        mRoadMesh = mGenerator.GetComponent<MeshRenderer>("Line");
 
         GameObject instance = Resources.Load<GameObject>("Spline_0" + (randomSpline + 1));
         GameObject box = GameObject.Instantiate(instance, Vector3.zero, Quaternion.identity);
@@ -508,11 +508,11 @@ public class GameLevel : BaseLevel
         DOTween.Kill("moveCamera");
         mQiuModel.gameObject.SetActive(false);
 
-        Transform item = PoolPrefabHelper.SpawnPrefab("FX_Boom", mQiuModel.transform.localPosition);
+        Transform item = PoolPrefabHelper.SpawnPrefab("FX_Boom", mQiuModel.localPosition);
         item.parent = mSplineController.transform;
         item.localPosition = new Vector3(0, 0, 0);
         item.localRotation = Quaternion.Euler(0, -90, 0);
-        PoolPrefabHelper.DespawnPrefab(item.transform, 3.0f);
+        PoolPrefabHelper.DespawnPrefab(item, 3.0f);
 
         // The ball slows to a stop over 2 s while the camera stops in 1 s, so the ball drifts
         // ahead of the camera after a crash.
@@ -632,7 +632,7 @@ public class GameLevel : BaseLevel
             Window<FightMainWnd>.Instance.PlayAnim(isBestScore);
         }
 
-        Transform item = PoolPrefabHelper.SpawnPrefab("FX_PingJun", mQiuModel.transform.localPosition);
+        Transform item = PoolPrefabHelper.SpawnPrefab("FX_PingJun", mQiuModel.localPosition);
         item.parent = mSplineController.transform;
         item.localPosition = new Vector3(0, 0, 0);
         item.localRotation = Quaternion.Euler(0, -90, 0);
@@ -640,7 +640,7 @@ public class GameLevel : BaseLevel
         // 下半步用来让特效独立出来
         item.parent = null;
 
-        PoolPrefabHelper.DespawnPrefab(item.transform, 4.0f);
+        PoolPrefabHelper.DespawnPrefab(item, 4.0f);
 
         NGUITools.PlaySound(auidoClipDoor);
     }
@@ -655,7 +655,7 @@ public class GameLevel : BaseLevel
         }
         NGUITools.PlaySound(auidoClipDoReMi[typeAudio]);
 
-        Transform item = PoolPrefabHelper.SpawnPrefab("FX_FS", mQiuModel.transform.localPosition);
+        Transform item = PoolPrefabHelper.SpawnPrefab("FX_FS", mQiuModel.localPosition);
         item.parent = mSplineController.transform;
         item.localPosition = new Vector3(0, 0, 0);
         item.localRotation = Quaternion.Euler(0, -90, 0);
@@ -663,7 +663,7 @@ public class GameLevel : BaseLevel
         // 下半步用来让特效独立出来
         item.parent = null;
 
-        PoolPrefabHelper.DespawnPrefab(item.transform, 4.0f);
+        PoolPrefabHelper.DespawnPrefab(item, 4.0f);
     }
 
     public override void OnUpdate() {
@@ -797,9 +797,9 @@ public class GameLevel : BaseLevel
         Singleton<PlayerDataManager>.Instance.Data.UserAttrib.Role = id;
         Transform trans = mQiuModel.Find(Singleton<PlayerDataManager>.Instance.UserAttrib.Role.ToString());
         trans.gameObject.SetActive(true);
-        mQiuAnim = trans.transform.GetComponent<Animator>();
+        mQiuAnim = trans.GetComponent<Animator>();
         mQiuAnim.speed = 0;
-        mQiuMesh = trans.transform.GetComponentsInChildren<MeshRenderer>();
+        mQiuMesh = trans.GetComponentsInChildren<MeshRenderer>();
         for (int i = 0; i < mQiuMesh.Length; i++) {
             mQiuMesh[i].material.SetColor("_Emission", mColor);
         }
@@ -812,7 +812,7 @@ public class GameLevel : BaseLevel
         Material mat = Resources.Load<Material>(string.Empty + car.Model);
         for (int i = 0; i < mGenerators.childCount; i++) {
             Transform childTrans = mGenerators.GetChild(i);
-            MeshRenderer meshRenderer = childTrans.transform.GetComponent<MeshRenderer>("Line");
+            MeshRenderer meshRenderer = childTrans.GetComponent<MeshRenderer>("Line");
             meshRenderer.material = mat;
             meshRenderer.material.SetColor("_Emission", mColor);
         }

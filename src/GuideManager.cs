@@ -96,7 +96,7 @@ public class GuideManager : Singleton<GuideManager>
                 if (gameObject)
                 {
                     mCurrentGuide = guide;
-                    StartGuide(gameObject.gameObject);
+                    StartGuide(gameObject);
                     return true;
                 }
             }

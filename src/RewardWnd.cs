@@ -28,7 +28,7 @@ public class RewardWnd : BaseWindow
         if (rewardBase.Gold > 0)
         {
             UnityEngine.GameObject itemgo = NGUITools.AddChild(mItemGrid.gameObject, mItemControl.gameObject);
-            NGUITools.SetActive(itemgo.gameObject, true);
+            NGUITools.SetActive(itemgo, true);
             UILabel labelItemName = itemgo.GetComponent<UILabel>();
             labelItemName.text = string.Format("金币: {0}", rewardBase.Gold);
         }
@@ -36,7 +36,7 @@ public class RewardWnd : BaseWindow
         if (rewardBase.Exp > 0)
         {
             UnityEngine.GameObject itemgo = NGUITools.AddChild(mItemGrid.gameObject, mItemControl.gameObject);
-            NGUITools.SetActive(itemgo.gameObject, true);
+            NGUITools.SetActive(itemgo, true);
             UILabel labelItemName = itemgo.GetComponent<UILabel>();
             labelItemName.text = string.Format("经验: {0}", rewardBase.Exp);
         }
