@@ -91,10 +91,9 @@ public static class AttribHelper
 
     public static PlayerAttrib AttribEquip(PlayerAttrib playerAttrib, PlayerData playerData)
     {
-        PlayerAttrib pa = playerAttrib;
         // The copy keeps the caller's base attributes untouched, since AttribMerger writes into
         // pa.
-        pa = GlobalScript.DeepCopy(pa);
+        PlayerAttrib pa = GlobalScript.DeepCopy(playerAttrib);
 
         var equips = playerData.Packages.BackPack.FindEquipItems();
         foreach (var item in equips)

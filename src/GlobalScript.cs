@@ -23,15 +23,13 @@ public static class GlobalScript {
     {
         MemoryStream ms = new MemoryStream();
         Serializer.Serialize<T>(ms, instance);
-        byte[] buf = ms.ToArray();
-        return buf;
+        return ms.ToArray();
     }
 
     public static T Deserialize<T>(byte[] buffer)
     {
         MemoryStream ms = new MemoryStream(buffer);
-        T instance = Serializer.Deserialize<T>(ms);
-        return instance;
+        return Serializer.Deserialize<T>(ms);
     }
 
     /// <summary>
@@ -45,8 +43,7 @@ public static class GlobalScript {
         byte[] buf = ms.ToArray();
 
         ms = new MemoryStream(buf);
-        T result = Serializer.Deserialize<T>(ms);
-        return result;
+        return Serializer.Deserialize<T>(ms);
     }
 
     /// <summary>

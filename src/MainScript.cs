@@ -204,10 +204,9 @@ public class MainScript : MonoBehaviour
     /// </summary>
     public static IEnumerator CaptureScreenshot(string path, System.Action<bool, string> callback)
     {
-        string newPath = path;
         // The capture call takes a path relative to persistentDataPath, so the prefix is stripped
         // here, while the existence check still uses the full path.
-        newPath = path.Replace(Application.persistentDataPath + "/", string.Empty);
+        string newPath = path.Replace(Application.persistentDataPath + "/", string.Empty);
 
         // A file left by an earlier capture would end the wait at once.
         File.Delete(path);
