@@ -196,13 +196,13 @@ public class GameLevel : BaseLevel
         // Generator child i pairs with the resource "Spline_0" + (i+1), so the generators must
         // stay in the same order as the spline assets.
         int randomSpline = UnityEngine.Random.Range(0, mGenerators.childCount);
-        Transform mGenerator = mGenerators.GetChild(randomSpline);
-        mGenerator.gameObject.SetActive(true);
-        mRoadMesh = mGenerator.GetComponent<MeshRenderer>("Line");
+        Transform generator = mGenerators.GetChild(randomSpline);
+        generator.gameObject.SetActive(true);
+        mRoadMesh = generator.GetComponent<MeshRenderer>("Line");
 
-        GameObject instance = Resources.Load<GameObject>("Spline_0" + (randomSpline + 1));
-        GameObject box = GameObject.Instantiate(instance, Vector3.zero, Quaternion.identity);
-        mCurvySpline = box.transform.GetComponent<CurvySpline>();
+        GameObject splinePrefab = Resources.Load<GameObject>("Spline_0" + (randomSpline + 1));
+        GameObject splineObject = GameObject.Instantiate(splinePrefab, Vector3.zero, Quaternion.identity);
+        mCurvySpline = splineObject.transform.GetComponent<CurvySpline>();
 
         Debug.Log("reset mCurvySpline.Length=" + mCurvySpline.Length);
 
@@ -266,18 +266,18 @@ public class GameLevel : BaseLevel
             return;
         }
 
-        int BestScorePos = 0;
+        int AverageScorePos = 0;
         if (Singleton<PlayerDataManager>.Instance.UserAttrib.TotalPlayCount > 0) {
-            BestScorePos = Singleton<PlayerDataManager>.Instance.UserAttrib.TotalScore / Singleton<PlayerDataManager>.Instance.UserAttrib.TotalPlayCount;
+            AverageScorePos = Singleton<PlayerDataManager>.Instance.UserAttrib.TotalScore / Singleton<PlayerDataManager>.Instance.UserAttrib.TotalPlayCount;
         }
-        if (BestScorePos < 5) {
-            BestScorePos = 5;
+        if (AverageScorePos < 5) {
+            AverageScorePos = 5;
         }
         int BestScoreValue= Singleton<PlayerDataManager>.Instance.UserAttrib.BestScore;
         if (BestScoreValue < 10) {
             BestScoreValue = 10;
         }
-        int BestScoreRate = 5;
+        int NextGateGap = 5;
         int prevDir = 0;
         int sameDirCount = 0;
         int num = 0;
@@ -286,7 +286,7 @@ public class GameLevel : BaseLevel
         int eatCurRand = UnityEngine.Random.Range(EAT_OBSTACLE_COUNT_MIN, EAT_OBSTACLE_COUNT_MAX);
         // Gates start 40 units in and stop 20 short of the spline end. A spline of 60 or less gets
         // no gates, and then mObstacleList[0] further down would throw. Each pass advances curPos
-        // by BestScoreRate, so gates end up 4–7 units apart, or further after a marker or pickup.
+        // by NextGateGap, so gates end up 4–7 units apart, or further after a marker or pickup.
         for (int curPos = 40; curPos < (mCurvySpline.Length - 20); ) {
             int dir = UnityEngine.Random.Range(0, 2);
             // 禁止连续3个方向相同
@@ -309,31 +309,31 @@ public class GameLevel : BaseLevel
             else {
                 name = "Number_Right";
             }
-            Transform item1 = PoolPrefabHelper.SpawnPrefab(name, Vector3.zero);
-            SplineController controller = item1.GetComponent<SplineController>();
+            Transform gate = PoolPrefabHelper.SpawnPrefab(name, Vector3.zero);
+            SplineController controller = gate.GetComponent<SplineController>();
             controller.Spline = mCurvySpline;
             controller.Prepare();
             controller.InitialPosition = curPos;
-            item1.parent = mObstacleFather;
+            gate.parent = mObstacleFather;
 
-            BestScoreRate = UnityEngine.Random.Range(OBSTACLE_RANGE_MIN, OBSTACLE_RANGE_MAX);
+            NextGateGap = UnityEngine.Random.Range(OBSTACLE_RANGE_MIN, OBSTACLE_RANGE_MAX);
             // 添加到列表里面
             mObstacleList.Add(controller);
 
             // 计数显示
-            Transform A0 = item1.Find("GameObject/A");
-            Transform A = item1.Find("GameObject/A0");
-            Transform A1 = item1.Find("GameObject/A00");
+            Transform A = gate.Find("GameObject/A");
+            Transform A0 = gate.Find("GameObject/A0");
+            Transform A00 = gate.Find("GameObject/A00");
 
             // 把有的显示隐藏
-            for (int i = 0; i < A0.childCount; i++) {
-                A0.GetChild(i).gameObject.SetActive(false);
-            }
             for (int i = 0; i < A.childCount; i++) {
                 A.GetChild(i).gameObject.SetActive(false);
             }
-            for (int i = 0; i < A1.childCount; i++) {
-                A1.GetChild(i).gameObject.SetActive(false);
+            for (int i = 0; i < A0.childCount; i++) {
+                A0.GetChild(i).gameObject.SetActive(false);
+            }
+            for (int i = 0; i < A00.childCount; i++) {
+                A00.GetChild(i).gameObject.SetActive(false);
             }
 
             // 显示需要的数字
@@ -342,22 +342,22 @@ public class GameLevel : BaseLevel
             int shi = n / 10 % 10;
             int bai = n / 100 % 10;
             if (n < 10) {
-                A.GetChild(ge).gameObject.SetActive(true);
+                A0.GetChild(ge).gameObject.SetActive(true);
             }
             else if (n < 100) {
                 if (dir == 0) {
-                    A0.GetChild(ge).gameObject.SetActive(true);
-                    A.GetChild(shi).gameObject.SetActive(true);
+                    A.GetChild(ge).gameObject.SetActive(true);
+                    A0.GetChild(shi).gameObject.SetActive(true);
                 }
                 else {
-                    A.GetChild(ge).gameObject.SetActive(true);
-                    A1.GetChild(shi).gameObject.SetActive(true);
+                    A0.GetChild(ge).gameObject.SetActive(true);
+                    A00.GetChild(shi).gameObject.SetActive(true);
                 }
             }
             else if (n < 1000) {
-                A0.GetChild(ge).gameObject.SetActive(true);
-                A.GetChild(shi).gameObject.SetActive(true);
-                A1.GetChild(bai).gameObject.SetActive(true);
+                A.GetChild(ge).gameObject.SetActive(true);
+                A0.GetChild(shi).gameObject.SetActive(true);
+                A00.GetChild(bai).gameObject.SetActive(true);
             }
 
             // The gate index num equals the score shown on it minus one. The best-score marker
@@ -365,35 +365,35 @@ public class GameLevel : BaseLevel
             // of 12, it goes 10–14 units past gate "13".
             if (num == BestScoreValue)
             {
-                Transform typetarget = PoolPrefabHelper.SpawnPrefab("BestScore", Vector3.zero);
-                SplineController BestScore = typetarget.GetComponent<SplineController>();
+                Transform marker = PoolPrefabHelper.SpawnPrefab("BestScore", Vector3.zero);
+                SplineController BestScore = marker.GetComponent<SplineController>();
                 BestScore.Spline = mCurvySpline;
                 BestScore.Prepare();
-                int BestScoreWorth = UnityEngine.Random.Range(BESTSCORE_RANGE_MIN, BESTSCORE_RANGE_MAX);
-                BestScore.InitialPosition = curPos+ BestScoreWorth;
-                typetarget.parent = mObstacleFather;
-                TriggerBestScore component1 = typetarget.GetComponent<TriggerBestScore>("PingJun");
-                component1.mBestScoreType = 1;
-                component1.gameObject.SetActive(true);
+                int Offset = UnityEngine.Random.Range(BESTSCORE_RANGE_MIN, BESTSCORE_RANGE_MAX);
+                BestScore.InitialPosition = curPos+ Offset;
+                marker.parent = mObstacleFather;
+                TriggerBestScore trigger = marker.GetComponent<TriggerBestScore>("PingJun");
+                trigger.mBestScoreType = 1;
+                trigger.gameObject.SetActive(true);
                 mObstacleBestScore = BestScore;
                 // Gap after a marker is twice its offset, e.g. offset 12 gives a gap of 24, so the
                 // next gate lands as far beyond the marker as the marker is beyond its gate.
-                BestScoreRate = BestScoreWorth * 2;
+                NextGateGap = Offset * 2;
             }
-            else if (num == BestScorePos)
+            else if (num == AverageScorePos)
             {
-                Transform typetarget = PoolPrefabHelper.SpawnPrefab("BestScore", Vector3.zero);
-                SplineController BestScore = typetarget.GetComponent<SplineController>();
+                Transform marker = PoolPrefabHelper.SpawnPrefab("BestScore", Vector3.zero);
+                SplineController BestScore = marker.GetComponent<SplineController>();
                 BestScore.Spline = mCurvySpline;
                 BestScore.Prepare();
-                int BestScoreWorth = UnityEngine.Random.Range(BESTSCORE_RANGE_MIN, BESTSCORE_RANGE_MAX);
-                BestScore.InitialPosition = curPos + BestScoreWorth;
-                typetarget.parent = mObstacleFather;
-                TriggerBestScore component1 = typetarget.GetComponent<TriggerBestScore>("PingJun");
-                component1.mBestScoreType = 0;
-                component1.gameObject.SetActive(true);
+                int Offset = UnityEngine.Random.Range(BESTSCORE_RANGE_MIN, BESTSCORE_RANGE_MAX);
+                BestScore.InitialPosition = curPos + Offset;
+                marker.parent = mObstacleFather;
+                TriggerBestScore trigger = marker.GetComponent<TriggerBestScore>("PingJun");
+                trigger.mBestScoreType = 0;
+                trigger.gameObject.SetActive(true);
                 mObstacleAverageScore = BestScore;
-                BestScoreRate = BestScoreWorth * 2;
+                NextGateGap = Offset * 2;
             }
             else
             {
@@ -402,24 +402,24 @@ public class GameLevel : BaseLevel
                 if (eatCurRand <= 0)
                 {
                     eatCurRand = UnityEngine.Random.Range(EAT_OBSTACLE_COUNT_MIN, EAT_OBSTACLE_COUNT_MAX);
-                    Transform type = PoolPrefabHelper.SpawnPrefab("FS", Vector3.zero);
-                    SplineController FS = type.GetComponent<SplineController>();
+                    Transform eat = PoolPrefabHelper.SpawnPrefab("FS", Vector3.zero);
+                    SplineController FS = eat.GetComponent<SplineController>();
                     FS.Spline = mCurvySpline;
                     FS.Prepare();
-                    int BestScoreWorth = UnityEngine.Random.Range(EAT_RANGE_MIN, EAT_RANGE_MAX);
-                    FS.InitialPosition = curPos + BestScoreWorth;
-                    type.parent = mObstacleFather;
-                    Transform FSVisual = type.Find("Cube");
+                    int Offset = UnityEngine.Random.Range(EAT_RANGE_MIN, EAT_RANGE_MAX);
+                    FS.InitialPosition = curPos + Offset;
+                    eat.parent = mObstacleFather;
+                    Transform FSVisual = eat.Find("Cube");
                     FSVisual.localPosition = new Vector3(UnityEngine.Random.Range(0, 2) == 0 ? -0.2f : 0.2f, 0.2f, 0);
                     FSVisual.gameObject.SetActive(true);
-                    BestScoreRate = BestScoreWorth * 2;
+                    NextGateGap = Offset * 2;
                     mEatList.Add(FS);
                 }
             }
 
             num++;
 
-            curPos += BestScoreRate;
+            curPos += NextGateGap;
         }
 
         // The mesh for colour cycling comes from the first gate only. The gates share the
@@ -649,11 +649,11 @@ public class GameLevel : BaseLevel
         mEatCount++;
         // The first pickup plays eat1, and each later one plays the next note, holding on the
         // seventh clip after that.
-        int typeAudio = mEatCount - 1;
-        if (typeAudio >= auidoClipDoReMi.Length - 1) {
-            typeAudio = auidoClipDoReMi.Length - 1;
+        int clipIndex = mEatCount - 1;
+        if (clipIndex >= auidoClipDoReMi.Length - 1) {
+            clipIndex = auidoClipDoReMi.Length - 1;
         }
-        NGUITools.PlaySound(auidoClipDoReMi[typeAudio]);
+        NGUITools.PlaySound(auidoClipDoReMi[clipIndex]);
 
         Transform item = PoolPrefabHelper.SpawnPrefab("FX_FS", mQiuModel.localPosition);
         item.parent = mSplineController.transform;
@@ -807,9 +807,9 @@ public class GameLevel : BaseLevel
     }
 
     public void ChangeRoad(int id) {
-        ItemBase car = Singleton<ItemBaseManager>.Instance.GetItem(id);
+        ItemBase road = Singleton<ItemBaseManager>.Instance.GetItem(id);
         // The material path is the item's Model value turned into a string.
-        Material mat = Resources.Load<Material>(string.Empty + car.Model);
+        Material mat = Resources.Load<Material>(string.Empty + road.Model);
         for (int i = 0; i < mGenerators.childCount; i++) {
             Transform childTrans = mGenerators.GetChild(i);
             MeshRenderer meshRenderer = childTrans.GetComponent<MeshRenderer>("Line");
