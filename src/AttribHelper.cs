@@ -103,8 +103,8 @@ public static class AttribHelper
             if (equip == null)
                 continue;
 
-            var atrr = AttribHelper.CalcEquipAttrib(equip);
-            pa = AttribHelper.AttribMerger(pa, atrr);
+            var attr = AttribHelper.CalcEquipAttrib(equip);
+            pa = AttribHelper.AttribMerger(pa, attr);
         }
 
         // Talent bonuses stack on top of equipment. An id with no table entry is skipped.
@@ -114,8 +114,8 @@ public static class AttribHelper
             if (talent == null)
                 continue;
 
-            var atrr = AttribHelper.CalcEquipAttrib(talent);
-            pa = AttribHelper.AttribMerger(pa, atrr);
+            var attr = AttribHelper.CalcEquipAttrib(talent);
+            pa = AttribHelper.AttribMerger(pa, attr);
         }
         return pa;
     }

@@ -54,17 +54,17 @@ public class BallWnd : BaseWindow
 		// The toggle mirrors the saved flag; any positive value counts as on.
 		mToggleRandom.value = PlayerDataManager.Instance.UserAttrib.RandBall > 0;
 
-		int id = 0;
+		int count = 0;
 		foreach (UnitBase unit in UnitBaseManager.Instance.GetAllItem())
 		{
 			if (PlayerDataManager.Instance.BackPack.ExistItemWaitBase(unit.ID))
 			{
-				id++;
+				count++;
 			}
 		}
 
 		// Shows owned over total, for example 7/20.
-		mLabelSize.text = id + "/" + UnitBaseManager.Instance.GetAllItem().Length;
+		mLabelSize.text = count + "/" + UnitBaseManager.Instance.GetAllItem().Length;
 
 		// Old slots are destroyed first so reopening does not stack a second copy of the list.
 		foreach (Transform child in mItemGrid.GetChildList())
@@ -74,14 +74,14 @@ public class BallWnd : BaseWindow
 
 		foreach (UnitBase unit in UnitBaseManager.Instance.GetAllItem())
 		{
-			GameObject gameObject = NGUITools.AddChild(mItemGrid.gameObject, mItemControl.gameObject);
-			NGUITools.SetActive(gameObject, true);
+			GameObject go = NGUITools.AddChild(mItemGrid.gameObject, mItemControl.gameObject);
+			NGUITools.SetActive(go, true);
 
-			gameObject.name = unit.ID.ToString();
+			go.name = unit.ID.ToString();
 
 			GameObject g = null;
 
-			Transform rotation = gameObject.transform.Find("Rotation");
+			Transform rotation = go.transform.Find("Rotation");
 			// A slot cloned from a template that already holds a model reuses it rather than
 			// loading another.
 			if (rotation.childCount > 0)
@@ -122,7 +122,7 @@ public class BallWnd : BaseWindow
 			Animator animator = g.transform.GetComponentInChildren<Animator>();
 			animator.enabled = false;
 
-			UISprite lockSprite = gameObject.transform.GetComponent<UISprite>("SpriteLock");
+			UISprite lockSprite = go.transform.GetComponent<UISprite>("SpriteLock");
 			if(PlayerDataManager.Instance.BackPack.ExistItemWaitBase(unit.ID))
 			{
 				NGUITools.SetActive(lockSprite.gameObject, false);

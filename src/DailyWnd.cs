@@ -33,14 +33,14 @@ public class DailyWnd : BaseWindow
 		int page = (PlayerDataManager.Instance.UserAttrib.SigninCount - 1) / 5;
 		for (int i = 0; i < 5; i++)
 		{
-			GameObject gameObject = NGUITools.AddChild(mItemGrid.gameObject, mItemControl.gameObject);
-			NGUITools.SetActive(gameObject, true);
-			UILabel label = gameObject.transform.GetComponent<UILabel>("LabelDay");
-			UILabel ball = gameObject.transform.GetComponent<UILabel>("LabelDay/LabelBall");
-			UILabel gold = gameObject.transform.GetComponent<UILabel>("LabelDay/LabelGold");
-			UILabel exp = gameObject.transform.GetComponent<UILabel>("LabelDay/LabelExp");
-			UISprite check = gameObject.transform.GetComponent<UISprite>("LabelDay/SpriteCheck");
-			UILabel today = gameObject.transform.GetComponent<UILabel>("LabelDay/LabelToday");
+			GameObject go = NGUITools.AddChild(mItemGrid.gameObject, mItemControl.gameObject);
+			NGUITools.SetActive(go, true);
+			UILabel label = go.transform.GetComponent<UILabel>("LabelDay");
+			UILabel ball = go.transform.GetComponent<UILabel>("LabelDay/LabelBall");
+			UILabel gold = go.transform.GetComponent<UILabel>("LabelDay/LabelGold");
+			UILabel exp = go.transform.GetComponent<UILabel>("LabelDay/LabelExp");
+			UISprite check = go.transform.GetComponent<UISprite>("LabelDay/SpriteCheck");
+			UILabel today = go.transform.GetComponent<UILabel>("LabelDay/LabelToday");
 
 			int dayPos = i + 1 + page * 5;
 			label.text = string.Format(Localization.Get("ui_daily_reward_1", true), dayPos);

@@ -211,12 +211,12 @@ public class MainScript : MonoBehaviour
         // A file left by an earlier capture would end the wait at once.
         File.Delete(path);
         Application.CaptureScreenshot(newPath);
-        float endtime = Time.time;
+        float startTime = Time.time;
         bool success = false;
         yield return new WaitUntil(() =>
         {
             success = File.Exists(path);
-            return success || (Time.time - endtime > 1);
+            return success || (Time.time - startTime > 1);
         });
         string p = path;
         if (!success)

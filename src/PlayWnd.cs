@@ -71,11 +71,11 @@ public class PlayWnd : BaseWindow
         mLabelScoreBest.text = Singleton<PlayerDataManager>.Instance.UserAttrib.BestScore.ToString();
 
         // Integer division: a LastScore of 200 gives 66; any score of 300 or more is capped at 99.
-        int tempFloat = Singleton<PlayerDataManager>.Instance.UserAttrib.LastScore / 3;
-        if (tempFloat > 99)
-            tempFloat = 99;
+        int beaten = Singleton<PlayerDataManager>.Instance.UserAttrib.LastScore / 3;
+        if (beaten > 99)
+            beaten = 99;
 
-        mLabelJiBai.text = string.Format(Localization.Get("ui_score_desc", true), 1 + tempFloat);
+        mLabelJiBai.text = string.Format(Localization.Get("ui_score_desc", true), 1 + beaten);
 
         // Panels are parked off screen (760 above, -500 below), at the same spots ToHide uses, so
         // ToShow always slides them in from there.

@@ -114,11 +114,11 @@ public class RankWnd : BaseWindow
         int maxIndex = 0;
         for (int i = 0; i < Singleton<PlayerDataManager>.Instance.UserAttrib.ScoreBuffer.Count; i++)
         {
-            int temp = Singleton<PlayerDataManager>.Instance.UserAttrib.ScoreBuffer[i];
+            int score = Singleton<PlayerDataManager>.Instance.UserAttrib.ScoreBuffer[i];
 
-            if (maxScore < temp)
+            if (maxScore < score)
             {
-                maxScore = temp;
+                maxScore = score;
                 maxIndex = i;
             }
         }

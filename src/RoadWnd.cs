@@ -180,9 +180,9 @@ public class RoadWnd : BaseWindow
     private void OnClickButtonRoad(GameObject sender)
     {
         // The button's parent is the item, whose name is the numeric item ID.
-        int index = int.Parse(sender.transform.parent.name);
+        int id = int.Parse(sender.transform.parent.name);
 
-        InitUnit(index);
+        InitUnit(id);
     }
 
     public void SetAnthorBottomLocPos(Vector3 pos)
