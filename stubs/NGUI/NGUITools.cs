@@ -18,7 +18,7 @@ public static class NGUITools
 	public static GameObject AddChild(this GameObject parent, GameObject prefab)
 	{
 		if (prefab == null) return null;
-		GameObject go = UnityEngine.Object.Instantiate(prefab) as GameObject;
+		GameObject go = UnityEngine.Object.Instantiate(prefab);
 		go.name = prefab.name;
 		if (parent != null)
 		{
